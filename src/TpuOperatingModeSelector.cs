@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using DRAVEVIO.Robotics.Paint;
 using DRAVEVIO.Robotics.Paint.TPU;
 using DRAVEVIO.Robotics.Paint.TPU.Controls;
+using DRAVEVIO.Robotics.Paint.TPU.ViewModelBase;
 using DRAVEVIO.Robotics.Paint.TPU.Hardware;
 using DRAVEVIO.Robotics.Paint.TPU.Screens.RobotBase;
 

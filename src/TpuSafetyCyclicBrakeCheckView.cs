@@ -7,6 +7,7 @@ using DRAVEVIO.Robotics.Paint.Controller.IRC5.Motion;
 using DRAVEVIO.Robotics.Paint.Logging;
 using DRAVEVIO.Robotics.Paint.TPU;
 using DRAVEVIO.Robotics.Paint.TPU.Controls;
+using DRAVEVIO.Robotics.Paint.TPU.ViewModelBase;
 using DRAVEVIO.Robotics.Paint.TPU.Screens.RobotBase;
 
 namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety

@@ -133,7 +133,15 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Controls
         /// <summary>Gets the number pad.</summary>
         public static TpuPopupNumPad Instance
         {
-            get { return _instance ?? (_instance = new TpuPopupNumPad()); }
+            get
+            {
+                if (_instance == null || _instance.IsDisposed)
+                {
+                    _instance = new TpuPopupNumPad();
+                }
+
+                return _instance;
+            }
         }
 
         public int Min { get; set; }

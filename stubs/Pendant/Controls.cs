@@ -94,10 +94,10 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Controls
             get { return m_bTpuCanFocus && Focused; }
         }
 
-        /// <summary>Gets the folder with the control's images: Resources beside its assembly.</summary>
+        /// <summary>Gets the folder with the control's images: Resources beside its assembly (where it was loaded from, before any shadow copy).</summary>
         public string ResourceFolder
         {
-            get { return Path.Combine(Path.GetDirectoryName(GetType().Assembly.Location), "Resources") + Path.DirectorySeparatorChar; }
+            get { return Path.Combine(Path.GetDirectoryName(new Uri(GetType().Assembly.CodeBase).LocalPath), "Resources") + Path.DirectorySeparatorChar; }
         }
 
         protected virtual void DoDrawGraphics(DrawEventArgs e, Rectangle rcClient)

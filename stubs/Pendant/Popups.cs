@@ -63,7 +63,8 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Controls
     /// <summary>A message with one button per button flag; a press sets Result to that flag.</summary>
     public class TpuPopupMessage : TpuPopupBase
     {
-        private static readonly Buttons[] Pressable = { Buttons.Retry, Buttons.Restart, Buttons.Cancel, Buttons.No, Buttons.Yes, Buttons.OK };
+        /// <summary>The buttons, right to left, with their texts (several flags have two names).</summary>
+        private static readonly string[] Pressable = { "Retry", "Restart", "Cancel", "No", "Yes", "OK" };
 
         public TpuPopupMessage(string text, Buttons buttons, Buttons defaultButton)
             : this(text, buttons, defaultButton, null)
@@ -74,9 +75,15 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Controls
             : base(((buttons & Buttons.Warning) != 0 ? "Warning: " : (buttons & Buttons.Information) != 0 ? "Information: " : string.Empty) + text)
         {
             Tag = tag;
-            foreach (Buttons flag in Pressable.Where(b => (buttons & b) != 0))
+            foreach (string name in Pressable)
             {
-                Button button = AddButton(ButtonRow, flag.ToString(), delegate
+                Buttons flag = (Buttons)Enum.Parse(typeof(Buttons), name);
+                if ((buttons & flag) == 0)
+                {
+                    continue;
+                }
+
+                Button button = AddButton(ButtonRow, name, delegate
                 {
                     Result = flag;
                     Close();

@@ -9,7 +9,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety.Tests
     public class CyclicBrakeCheckViewTests
     {
         [Theory]
-        [InlineData("MotorOff", "Warning: The motors are off, and the cyclic brake check needs them on. Execute it?")]
+        [InlineData("MotorOff", "Warning: The motors are off, and the cyclic brake check needs them on. OK starts it.")]
         [InlineData("MotorOn", "Information: Execute the cyclic brake check now? The robot axes will be tested.")]
         public void ExecuteAsksThenRunsTheCheckAndTheScreenShowsItPassed(string state, string question)
         {

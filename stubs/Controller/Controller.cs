@@ -265,4 +265,34 @@ namespace DRAVEVIO.Robotics.Paint.Controller.IRC5
             }
         }
     }
+
+    /// <summary>Mastership of a controller domain: one holder at a time, freed by a restart.</summary>
+    public class Mastership
+    {
+        private readonly string _domain;
+        private bool _held;
+
+        internal Mastership(string domain)
+        {
+            _domain = domain;
+        }
+
+        /// <summary>Gives the mastership unless it is already held.</summary>
+        public bool RequestMaster()
+        {
+            if (_held)
+            {
+                return false;
+            }
+
+            _held = true;
+            Log.Msg(Log.Severity.WarnUser, _domain + " master granted");
+            return true;
+        }
+
+        public void ReleaseMaster()
+        {
+            _held = false;
+        }
+    }
 }

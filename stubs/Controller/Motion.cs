@@ -35,6 +35,9 @@ namespace DRAVEVIO.Robotics.Paint.Controller.IRC5.Motion
         public CBCTestResult TestResult { get; internal set; }
 
         public CBCStatus Status { get; internal set; }
+
+        /// <summary>Gets the hours between two checks.</summary>
+        internal int Interval { get; set; }
     }
 
     /// <summary>A joint value in degrees.</summary>
@@ -73,20 +76,19 @@ namespace DRAVEVIO.Robotics.Paint.Controller.IRC5.Motion
     {
         private readonly List<MechanicalUnit> _units;
 
-        /// <summary>Per drive module: its brake check interval in hours and its state, or null without a brake check.</summary>
-        private readonly List<KeyValuePair<int, CBCState>> _brakeChecks;
+        /// <summary>Per drive module: its brake check state, or null without a brake check.</summary>
+        private readonly List<CBCState> _brakeChecks;
 
         internal MotionDomain(XElement root)
         {
             _units = root.Elements("MechanicalUnit").Select(u => new MechanicalUnit(u)).ToList();
-            _brakeChecks = root.Elements("DriveModule").Select(d => d.Element("BrakeCheck")).Select(b => b == null
-                ? new KeyValuePair<int, CBCState>(0, null)
-                : new KeyValuePair<int, CBCState>((int)b.Attribute("interval"), new CBCState
-                {
-                    NextCBC = (int)b.Attribute("next"),
-                    TestResult = Controller.Parse<CBCTestResult>(b.Attribute("result")),
-                    Status = Controller.Parse<CBCStatus>(b.Attribute("status")),
-                })).ToList();
+            _brakeChecks = root.Elements("DriveModule").Select(d => d.Element("BrakeCheck")).Select(b => b == null ? null : new CBCState
+            {
+                Interval = (int)b.Attribute("interval"),
+                NextCBC = (int)b.Attribute("next"),
+                TestResult = Controller.Parse<CBCTestResult>(b.Attribute("result")),
+                Status = Controller.Parse<CBCStatus>(b.Attribute("status")),
+            }).ToList();
         }
 
         internal IEnumerable<MechanicalUnit> Units
@@ -103,23 +105,18 @@ namespace DRAVEVIO.Robotics.Paint.Controller.IRC5.Motion
         /// <summary>Gets a drive module's brake check state, or null when it has none.</summary>
         public CBCState GetCBCState(int index)
         {
-            if (index < 0 || index >= _brakeChecks.Count || _brakeChecks[index].Value == null)
-            {
-                return null;
-            }
-
-            CBCState state = _brakeChecks[index].Value;
-            return new CBCState { NextCBC = state.NextCBC, TestResult = state.TestResult, Status = state.Status };
+            CBCState state = index >= 0 && index < _brakeChecks.Count ? _brakeChecks[index] : null;
+            return state == null ? null : new CBCState { NextCBC = state.NextCBC, TestResult = state.TestResult, Status = state.Status };
         }
 
         /// <summary>Runs the brake check: each check passes and the next one is a full interval away.</summary>
         internal void RunBrakeCheck()
         {
-            foreach (KeyValuePair<int, CBCState> check in _brakeChecks.Where(c => c.Value != null))
+            foreach (CBCState check in _brakeChecks.Where(c => c != null))
             {
-                check.Value.NextCBC = check.Key;
-                check.Value.TestResult = CBCTestResult.Ok;
-                check.Value.Status = CBCStatus.Ok;
+                check.NextCBC = check.Interval;
+                check.TestResult = CBCTestResult.Ok;
+                check.Status = CBCStatus.Ok;
             }
         }
     }

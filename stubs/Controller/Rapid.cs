@@ -5,7 +5,6 @@ namespace DRAVEVIO.Robotics.Paint.Controller.IRC5.Rapid
 {
     using System.Linq;
 
-    using DRAVEVIO.Robotics.Paint.Controller.IRC5.Configuration;
     using DRAVEVIO.Robotics.Paint.Controller.IRC5.Motion;
     using DRAVEVIO.Robotics.Paint.Logging;
 

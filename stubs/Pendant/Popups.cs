@@ -4,7 +4,6 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Controls
 {
     using System;
     using System.Drawing;
-    using System.Linq;
     using System.Windows.Forms;
 
     using DRAVEVIO.Robotics.Paint.TPU.Screens.RobotBase;

@@ -206,9 +206,10 @@ namespace DRAVEVIO.Robotics.Paint.Controller.IRC5
             return _grants.Contains(grant);
         }
 
+        /// <summary>Same grants as CheckUASGrant: the stand-in has one user.</summary>
         public bool CheckUserGrant(string grant)
         {
-            return _grants.Contains(grant);
+            return CheckUASGrant(grant);
         }
     }
 

@@ -140,8 +140,8 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
         #region Methods
 
         /// <summary>
-        /// Loads the images and texts in the same order as _controllerModes. Any failure is only
-        /// logged, so some slots may stay null or empty.
+        /// Loads the images and texts in the same order as _controllerModes. A failure is logged
+        /// and clears the image list, so the next assigned controller loads them again.
         /// </summary>
         private void Init()
         {
@@ -180,6 +180,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             catch (Exception ex)
             {
                 Log.Exception(ex);
+                this._imageList = null;
             }
         }
 
@@ -200,8 +201,8 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             _safetyControllerVM = safetyControllerVM;
             if (_safetyControllerVM != null)
             {
-                // Init runs once, on the first non-null controller; later assignments reuse the
-                // loaded images.
+                // Init runs on the first non-null controller and again after a failed load; later
+                // assignments reuse the loaded images.
                 if (_imageList == null)
                 {
                     Init();
@@ -316,16 +317,16 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             {
                 Rectangle rcAutomatic = new Rectangle(rcClient.X, rcClient.Y, subWidth * (i + 1), rcClient.Height - 1);
 
-                // Centres the image in its column: in column 1 with subWidth 100 and a 64-pixel
-                // image, x = 100 + 18 = 118.
-                x = subWidth * i + ((subWidth - this._imgModes[i].Width) / 2);
-                // y is relative to rcClient's height only, without adding rcClient.Y.
-                y = (rcClient.Height / 2) - (this._imgModes[i].Height / 2);
+                // Centres the image in its column: in column 1 with subWidth 100, a 64-pixel
+                // image and rcClient.X 10, x = 10 + 100 + 18 = 128.
+                x = rcClient.X + subWidth * i + ((subWidth - this._imgModes[i].Width) / 2);
+                // y centres the image in rcClient's height, below its top edge.
+                y = rcClient.Y + (rcClient.Height / 2) - (this._imgModes[i].Height / 2);
                 rcAutomatic = new Rectangle(x, y, this._imgModes[i].Width, this._imgModes[i].Height);
 
                 int margin = 5;
                 Size szText = DRAVEVIO.Robotics.Paint.Drawing.Drawing.MeasureStringEx(g, this._txtModes[i], Font);
-                x = (subWidth * i) + ((subWidth - szText.Width) / 2) - margin;
+                x = rcClient.X + (subWidth * i) + ((subWidth - szText.Width) / 2) - margin;
                 // The text frame sits directly under the image, padded by the margin on every
                 // side.
                 Rectangle rcTextframe = new Rectangle(x, rcAutomatic.Bottom, margin + szText.Width + margin, margin + szText.Height + margin);
@@ -354,8 +355,12 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                         // The lock overlaps the highlight's bottom-right corner: two thirds of its
                         // width and half its height lie inside. With a 32-pixel image, it starts
                         // 21 pixels left of the right edge and 16 pixels above the bottom.
-                        Rectangle lockPosition = new Rectangle(rcOuter.Right - ((_lockImage.Images[0].Width / 3) * 2), rcOuter.Bottom - (_lockImage.Images[0].Height / 2), _lockImage.Images[0].Width, _lockImage.Images[0].Height);
-                        g.DrawImage(_lockImage.Images[0], lockPosition, 0, 0, _lockImage.Images[0].Width, _lockImage.Images[0].Height, GraphicsUnit.Pixel, m_ImageAttributes);
+                        // The image list hands out a new copy on each read, so one is read and disposed.
+                        using (Image lockImage = _lockImage.Images[0])
+                        {
+                            Rectangle lockPosition = new Rectangle(rcOuter.Right - ((lockImage.Width / 3) * 2), rcOuter.Bottom - (lockImage.Height / 2), lockImage.Width, lockImage.Height);
+                            g.DrawImage(lockImage, lockPosition, 0, 0, lockImage.Width, lockImage.Height, GraphicsUnit.Pixel, m_ImageAttributes);
+                        }
                     }
                 }
             }
@@ -386,7 +391,8 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             set
             {
                 base.BackColor = value;
-                // Keeps the non-transparent fill brush in step with the color.
+                // Keeps the non-transparent fill brush in step with the color; the old one is freed.
+                m_BackgroundBrush?.Dispose();
                 m_BackgroundBrush = new SolidBrush(value);
             }
         }

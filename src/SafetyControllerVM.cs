@@ -248,9 +248,10 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             {
                 lock (_timerLock)
                 {
-                    // Clearing the field under _timerLock means a callback already inside the lock
-                    // still finishes its tick. It then sees null and skips the re-arm, which ends
-                    // the polling loop.
+                    // Disposing and clearing the timer under _timerLock lets a callback already
+                    // inside the lock finish its tick first. A later one sees null and skips the
+                    // re-arm, which ends the polling loop.
+                    _timer.Dispose();
                     _timer = null;
                 }
             }
@@ -286,9 +287,10 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             {
                 lock (_timerLock)
                 {
-                    // Clearing the field under _timerLock means a callback already inside the lock
-                    // still finishes its tick. It then sees null and skips the re-arm, which ends
-                    // the CBC polling loop.
+                    // Disposing and clearing the timer under _timerLock lets a callback already
+                    // inside the lock finish its tick first. A later one sees null and skips the
+                    // re-arm, which ends the CBC polling loop.
+                    _cbcTimer.Dispose();
                     _cbcTimer = null;
                 }
             }
@@ -325,16 +327,22 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             {
                 lock (_timerLock)
                 {
-                    // The drive module Id is offset by one before it reaches the controller, so Id
-                    // 1 maps to index 0. The callback holds _timerLock while it fires the event,
-                    // so handlers run under the lock and must not block on it.
-                    this.FireCyclicBrakeStateUpdated(_controller.Motion.GetCBCState(this.SelectedDriveModule.Id - 1));
-                    if (_cbcTimer != null)
+                    try
                     {
-                        // The timer is re-armed as one-shot for one second only while the field is
-                        // still set. Once RemoveCBCEvents nulls the field, the next tick stops
-                        // polling. The timer object itself is not disposed here.
-                        _cbcTimer.Change(1000, Timeout.Infinite);
+                        // The drive module Id is offset by one before it reaches the controller, so
+                        // Id 1 maps to index 0. The callback holds _timerLock while it fires the
+                        // event, so handlers run under the lock and must not block on it.
+                        this.FireCyclicBrakeStateUpdated(_controller.Motion.GetCBCState(this.SelectedDriveModule.Id - 1));
+                    }
+                    finally
+                    {
+                        if (_cbcTimer != null)
+                        {
+                            // The timer is re-armed as one-shot for one second, also after a failed
+                            // tick, only while the field is still set. Once RemoveCBCEvents nulls
+                            // the field, the next tick stops polling.
+                            _cbcTimer.Change(1000, Timeout.Infinite);
+                        }
                     }
                 }
             }
@@ -354,23 +362,29 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             {
                 lock (_timerLock)
                 {
-                    RobTypeJoint[] positions;
-                    uint result = _mechanicalUnit.GetJointValues(out positions);
-                    // Positions are published only when the unit reports it is synchronised. An
-                    // unsynchronised unit still gets its supervision status refreshed below.
-                    if (result != ResultCode.UnitNotSynched)
+                    try
                     {
-                        FireActualPositionUpdated(positions);
+                        RobTypeJoint[] positions;
+                        uint result = _mechanicalUnit.GetJointValues(out positions);
+                        // Positions are published only when the unit reports it is synchronised.
+                        // An unsynchronised unit still gets its supervision status refreshed below.
+                        if (result != ResultCode.UnitNotSynched)
+                        {
+                            FireActualPositionUpdated(positions);
+                        }
+
+                        _supervisionStatus = _controller.Safety.GetSafetyViolationStatus(this.SelectedDriveModule.Id - 1, false);
+                        FireSupervisionStatusChanged(_supervisionStatus);
                     }
-
-                    _supervisionStatus = _controller.Safety.GetSafetyViolationStatus(this.SelectedDriveModule.Id - 1, false);
-                    FireSupervisionStatusChanged(_supervisionStatus);
-
-                    if (_timer != null)
+                    finally
                     {
-                        // The timer is re-armed for another single 500 ms tick. A slow controller
-                        // call therefore delays the next poll instead of overlapping it.
-                        _timer.Change(500, Timeout.Infinite);
+                        if (_timer != null)
+                        {
+                            // The timer is re-armed for another single 500 ms tick, also after a
+                            // failed one. A slow controller call therefore delays the next poll
+                            // instead of overlapping it.
+                            _timer.Change(500, Timeout.Infinite);
+                        }
                     }
                 }
             }
@@ -1087,10 +1101,10 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
 
                 if (result != ResultCode.Ok)
                 {
-                    // A failed service-routine call only aborts the execution level. The code
-                    // still goes on to start RAPID, and the result is overwritten by the start
-                    // result.
-                    result = task.AbortExecutionLevel();
+                    // A failed service-routine call aborts the execution level and returns its own
+                    // code; RAPID is not started.
+                    task.AbortExecutionLevel();
+                    return result;
                 }
 
                 result = _controller.Rapid.Start();
@@ -1110,13 +1124,12 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
 
         private bool RapidRoutineExists(Task task, string routineName)
         {
-            // This returns true as soon as any controller task has the same name as the given
-            // task. The routineName argument is not looked at.
+            // The controller task with the same name as the given task is asked for the routine.
             foreach (Task currentTask in _controller.Rapid.Tasks)
             {
                 if (currentTask.Name.Equals(task.Name))
                 {
-                    return true;
+                    return currentTask.RoutineExists(routineName);
                 }
             }
 
@@ -1150,7 +1163,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                 }
 
                 // Create main module for cyclic brake check
-                Task task = GetMotionTask(taskName);
+                Task task = _controller.Rapid.GetTask(taskName);
 
                 if (task != null)
                 {

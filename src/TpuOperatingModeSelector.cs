@@ -231,7 +231,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety {
                     this.Controller.Safety.SetLockOPModePinCode((uint)0);
                     break;
                 }
-              } catch (NullReferenceException e) {
+              } catch (Exception e) {
                 Log.Exception(e);
               }
             });

@@ -1,5 +1,6 @@
 namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety.Tests
 {
+    using System;
     using System.Drawing;
     using System.Linq;
 
@@ -20,13 +21,13 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety.Tests
                 Assert.Equal("True False True", Enabled(p));
                 Assert.True(p.Shortcut("ManualFullSpeed").Visible);
                 // Each mode picture is checked at its left edge, beside its letter.
-                Assert.Equal("blue orange red", string.Join(" ", new[] { 26, 126, 226 }.Select(x => Hue(Pendant.Pixel(Viewer(p), x, 86)))));
-                Assert.Equal("white highlight white", Highlights(p, 50, 150, 250));
+                Assert.Equal("blue orange red", string.Join(" ", new[] { 36, 136, 236 }.Select(x => Hue(Pendant.Pixel(Viewer(p), x, 96)))));
+                Assert.Equal("white highlight white", Highlights(p, 60, 160, 260));
 
                 p.Press("Automatic");
                 Assert.Equal(ControllerMode.Automatic, p.Controller.Mode);
                 p.Pump(50);
-                Assert.Equal("highlight white white", Highlights(p, 50, 150, 250));
+                Assert.Equal("highlight white white", Highlights(p, 60, 160, 260));
             });
         }
 
@@ -38,8 +39,8 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety.Tests
                 Viewer(p);
                 Assert.Equal("True False False", Enabled(p));
                 Assert.False(p.Shortcut("ManualFullSpeed").Visible);
-                Assert.Equal("blue orange", string.Join(" ", new[] { 51, 201 }.Select(x => Hue(Pendant.Pixel(Viewer(p), x, 86)))));
-                Assert.Equal("white highlight", Highlights(p, 75, 225));
+                Assert.Equal("blue orange", string.Join(" ", new[] { 61, 211 }.Select(x => Hue(Pendant.Pixel(Viewer(p), x, 96)))));
+                Assert.Equal("white highlight", Highlights(p, 85, 235));
             });
         }
 
@@ -84,7 +85,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety.Tests
                 Assert.Equal(RobOPModeLockState.PinSet, p.Controller.Safety.GetOPModePinCodeLockState());
                 p.Pump(50);
                 Assert.Equal("Unlock", p.Shortcut("PIN").Text);
-                Assert.Equal("dark", Hue(Pendant.Pixel(Viewer(p), 192, 160)));
+                Assert.Equal("dark", Hue(Pendant.Pixel(Viewer(p), 202, 170)));
 
                 p.Press("PIN");
                 p.Answer("9", "OK");
@@ -96,7 +97,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety.Tests
                 Assert.Equal(RobOPModeLockState.OPMODE_CODE_UNLOCKED, p.Controller.Safety.GetOPModePinCodeLockState());
                 p.Pump(50);
                 Assert.Equal("Lock", p.Shortcut("PIN").Text);
-                Assert.Equal("white", Hue(Pendant.Pixel(Viewer(p), 192, 160)));
+                Assert.Equal("white", Hue(Pendant.Pixel(Viewer(p), 202, 170)));
             });
         }
 
@@ -116,6 +117,22 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety.Tests
             });
         }
 
+        [Fact]
+        public void AFailedOverrideIsLogged()
+        {
+            Pendant.Run(Pendant.Settings(s => s.Element("User").SetAttributeValue("grants", "UAS_KL_MODE_SELECTOR")), p =>
+            {
+                Viewer(p);
+                p.Press("PIN");
+                p.Answer("7", "OK");
+                p.Controller.Safety.OPModePinCodeLockStateChanged += (c, state) => { throw new InvalidOperationException("Connection to the controller lost"); };
+                p.Press("PIN");
+                p.Answer("OK");
+
+                p.Until(() => p.Log.ToString().Contains("InvalidOperationException: Connection to the controller lost"), "the failure is logged");
+            });
+        }
+
         private static KeylessModeSwitchViewer Viewer(Pendant p)
         {
             p.Show<TpuOperatingModeSelector>();
@@ -130,7 +147,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety.Tests
         /// <summary>Tells whether the mode picture at each x is highlighted, just above the picture.</summary>
         private static string Highlights(Pendant p, params int[] xs)
         {
-            return string.Join(" ", xs.Select(x => Hue(Pendant.Pixel(Viewer(p), x, 45)) == "white" ? "white" : "highlight"));
+            return string.Join(" ", xs.Select(x => Hue(Pendant.Pixel(Viewer(p), x, 55)) == "white" ? "white" : "highlight"));
         }
 
         private static string Hue(Color c)

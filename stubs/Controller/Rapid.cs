@@ -1,8 +1,10 @@
 // Stand-in for the controller's RAPID domain (DRAVEVIO.Robotics.Paint.Controller.IRC5.Rapid): one
-// task per mechanical unit's motion task, RAPID mastership, and the system service routine
-// CyclicBrakeCheck, which runs the brake check when RAPID is started.
+// task per mechanical unit's motion task, empty until a module is created in it (a new module holds
+// the routine main), RAPID mastership, and the system service routine CyclicBrakeCheck, which runs
+// the brake check when RAPID is started; it can be called only in a task that has a main routine.
 namespace DRAVEVIO.Robotics.Paint.Controller.IRC5.Rapid
 {
+    using System.Collections.Generic;
     using System.Linq;
 
     using DRAVEVIO.Robotics.Paint.Controller.IRC5.Motion;
@@ -37,6 +39,8 @@ namespace DRAVEVIO.Robotics.Paint.Controller.IRC5.Rapid
         private const string BrakeCheckRoutine = "CyclicBrakeCheck";
 
         private readonly MotionDomain _motion;
+
+        private readonly HashSet<string> _routines = new HashSet<string>();
 
         /// <summary>The service routine called and waiting for RAPID to start, or null.</summary>
         private string _calledRoutine;
@@ -74,6 +78,11 @@ namespace DRAVEVIO.Robotics.Paint.Controller.IRC5.Rapid
                 return ResultCode.InvalidArgument;
             }
 
+            if (!RoutineExists("main"))
+            {
+                return ResultCode.IllegalState;
+            }
+
             _calledRoutine = name;
             return ResultCode.Ok;
         }
@@ -90,8 +99,14 @@ namespace DRAVEVIO.Robotics.Paint.Controller.IRC5.Rapid
             return ResultCode.Ok;
         }
 
+        public bool RoutineExists(string name)
+        {
+            return _routines.Contains(name);
+        }
+
         public void CreateModule(string name, ModuleAttributes attributes)
         {
+            _routines.Add("main");
             Log.Msg(Log.Severity.WarnUser, "RAPID module " + name + " created in " + Name);
         }
 

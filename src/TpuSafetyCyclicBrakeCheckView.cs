@@ -55,7 +55,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             if (Controller != null)
             {
                 // The restrictor is added only when a controller is already set at construction.
-                AddAccessibilityHandler(new AccessibilityRestrictorControllerState(Controller, (ControllerState)64));
+                AddAccessibilityHandler(new AccessibilityRestrictorControllerState(Controller, ControllerState.Guardstop));
             }
         }
 
@@ -155,11 +155,11 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                 // default, instead of the execute confirmation.
                 if (!VM.IsMotorOnState())
                 {
-                    tpuPopupMessage = new TpuPopupMessage(GetString("CyclicBrakeCheckMotorsOnDialogue"), (Buttons)769, (Buttons)1, sender.ID);
+                    tpuPopupMessage = new TpuPopupMessage(GetString("CyclicBrakeCheckMotorsOnDialogue"), Buttons.OK | Buttons.Information | Buttons.Warning, Buttons.OK, sender.ID);
                 }
                 else
                 {
-                    tpuPopupMessage = new TpuPopupMessage(GetString("CyclicBrakeCheckExecuteDialogue"), (Buttons)259, (Buttons)2, sender.ID);
+                    tpuPopupMessage = new TpuPopupMessage(GetString("CyclicBrakeCheckExecuteDialogue"), Buttons.OK | Buttons.No | Buttons.Information, Buttons.No, sender.ID);
                 }
                 TpuShowPopup(tpuPopupMessage);
             }
@@ -178,7 +178,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                     // The controller routine runs only when the popup was confirmed and was opened
                     // by the Execute shortcut; the Tag carries the shortcut ID set in
                     // OnTpuCommand.
-                    if (result == (Buttons)1 && tpuPopupMessage.Tag as string == "Execute")
+                    if (result == Buttons.OK && tpuPopupMessage.Tag as string == "Execute")
                     {
                         // The routine is called on the thread that finished the popup, and its
                         // return code is shown afterwards through BeginInvoke.
@@ -263,13 +263,13 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             this.pbLastBrakeCheck = new DRAVEVIO.Robotics.Paint.TPU.Controls.TpuPictureBox();
             this.lblLastBrakeCheckState = new DRAVEVIO.Robotics.Paint.TPU.Controls.TpuLabel();
             base.SuspendLayout();
-            this.lblDriveIdText.Alignment = (System.Drawing.StringAlignment)2;
+            this.lblDriveIdText.Alignment = System.Drawing.StringAlignment.Far;
             this.lblDriveIdText.Location = new System.Drawing.Point(3, 3);
             this.lblDriveIdText.Name = "lblDriveIdText";
             this.lblDriveIdText.Size = new System.Drawing.Size(60, 20);
             this.lblDriveIdText.TabIndex = 10;
             this.lblDriveIdText.Transparent = true;
-            this.lblInterval.Alignment = (System.Drawing.StringAlignment)0;
+            this.lblInterval.Alignment = System.Drawing.StringAlignment.Near;
             this.lblInterval.BackColor = System.Drawing.Color.White;
             this.lblInterval.Location = new System.Drawing.Point(15, 26);
             this.lblInterval.Name = "lblInterval";
@@ -277,14 +277,14 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             this.lblInterval.TabIndex = 0;
             this.lblInterval.Text = "Interval:";
             this.lblInterval.Transparent = true;
-            this.lblIntervalValue.Alignment = (System.Drawing.StringAlignment)1;
+            this.lblIntervalValue.Alignment = System.Drawing.StringAlignment.Center;
             this.lblIntervalValue.BackColor = System.Drawing.Color.WhiteSmoke;
-            this.lblIntervalValue.LineAlignment = (System.Drawing.StringAlignment)1;
+            this.lblIntervalValue.LineAlignment = System.Drawing.StringAlignment.Center;
             this.lblIntervalValue.Location = new System.Drawing.Point(15, 46);
             this.lblIntervalValue.Name = "lblIntervalValue";
             this.lblIntervalValue.Size = new System.Drawing.Size(120, 20);
             this.lblIntervalValue.TabIndex = 1;
-            this.lblNextBrakeCheck.Alignment = (System.Drawing.StringAlignment)0;
+            this.lblNextBrakeCheck.Alignment = System.Drawing.StringAlignment.Near;
             this.lblNextBrakeCheck.BackColor = System.Drawing.Color.White;
             this.lblNextBrakeCheck.Location = new System.Drawing.Point(15, 66);
             this.lblNextBrakeCheck.Name = "lblNextBrakeCheck";
@@ -292,20 +292,20 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             this.lblNextBrakeCheck.TabIndex = 2;
             this.lblNextBrakeCheck.Text = "Next Brake Check:";
             this.lblNextBrakeCheck.Transparent = true;
-            this.lblNextBrakeCheckValue.Alignment = (System.Drawing.StringAlignment)1;
+            this.lblNextBrakeCheckValue.Alignment = System.Drawing.StringAlignment.Center;
             this.lblNextBrakeCheckValue.BackColor = System.Drawing.Color.WhiteSmoke;
             this.lblNextBrakeCheckValue.Location = new System.Drawing.Point(15, 86);
             this.lblNextBrakeCheckValue.Name = "lblNextBrakeCheckValue";
             this.lblNextBrakeCheckValue.Size = new System.Drawing.Size(120, 20);
             this.lblNextBrakeCheckValue.TabIndex = 3;
-            this.lblLastBrakeCheck.Alignment = (System.Drawing.StringAlignment)0;
+            this.lblLastBrakeCheck.Alignment = System.Drawing.StringAlignment.Near;
             this.lblLastBrakeCheck.BackColor = System.Drawing.Color.White;
             this.lblLastBrakeCheck.Location = new System.Drawing.Point(15, 106);
             this.lblLastBrakeCheck.Name = "lblLastBrakeCheck";
             this.lblLastBrakeCheck.Size = new System.Drawing.Size(120, 20);
             this.lblLastBrakeCheck.TabIndex = 4;
             this.lblLastBrakeCheck.Text = "Last Brake Check:";
-            this.lblStatus.Alignment = (System.Drawing.StringAlignment)0;
+            this.lblStatus.Alignment = System.Drawing.StringAlignment.Near;
             this.lblStatus.BackColor = System.Drawing.Color.White;
             this.lblStatus.Location = new System.Drawing.Point(15, 146);
             this.lblStatus.Name = "lblStatus";
@@ -318,7 +318,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             this.pbStatus.Size = new System.Drawing.Size(16, 16);
             this.pbStatus.TabIndex = 8;
             this.pbStatus.Transparent = true;
-            this.lblStatusState.Alignment = (System.Drawing.StringAlignment)0;
+            this.lblStatusState.Alignment = System.Drawing.StringAlignment.Near;
             this.lblStatusState.Location = new System.Drawing.Point(37, 166);
             this.lblStatusState.Name = "lblStatusState";
             this.lblStatusState.Size = new System.Drawing.Size(120, 20);
@@ -328,13 +328,13 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             this.pbLastBrakeCheck.Size = new System.Drawing.Size(16, 16);
             this.pbLastBrakeCheck.TabIndex = 5;
             this.pbLastBrakeCheck.Transparent = true;
-            this.lblLastBrakeCheckState.Alignment = (System.Drawing.StringAlignment)0;
+            this.lblLastBrakeCheckState.Alignment = System.Drawing.StringAlignment.Near;
             this.lblLastBrakeCheckState.Location = new System.Drawing.Point(37, 126);
             this.lblLastBrakeCheckState.Name = "lblLastBrakeCheckState";
             this.lblLastBrakeCheckState.Size = new System.Drawing.Size(120, 20);
             this.lblLastBrakeCheckState.TabIndex = 6;
             base.AutoScaleDimensions = new System.Drawing.SizeF(96f, 96f);
-            base.AutoScaleMode = (System.Windows.Forms.AutoScaleMode)2;
+            base.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.BackColor = System.Drawing.Color.White;
             base.Controls.Add(this.pbLastBrakeCheck);
             base.Controls.Add(this.lblLastBrakeCheckState);

@@ -157,15 +157,10 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                 // The safety configuration file is read only on first access. The Lazy is
                 // thread-safe, so a single instance is ever created.
                 string file = _controller.TranslatePath("%INTERNAL%/options/sc/sc_cfg.xml");
-                SafetyConfiguration safetyConfiguration = new SafetyConfiguration(_controller, file);
-                return safetyConfiguration;
+                return new SafetyConfiguration(_controller, file);
             }, true);
 
-            _configInfo = new Lazy<RobScorchConfigInfo>(() =>
-            {
-                RobScorchConfigInfo info = _controller.Safety.GetSafetyConfigurationInfo();
-                return info;
-            }, true);
+            _configInfo = new Lazy<RobScorchConfigInfo>(() => _controller.Safety.GetSafetyConfigurationInfo(), true);
         }
 
         /// <summary>
@@ -529,11 +524,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                     // The config info is rebuilt lazily on each update, so the next getter call
                     // reads fresh validated/locked state from the controller. Creating the Lazy
                     // does no controller call, so the catch only covers construction.
-                    _configInfo = new Lazy<RobScorchConfigInfo>(() =>
-                    {
-                        RobScorchConfigInfo info = _controller.Safety.GetSafetyConfigurationInfo();
-                        return info;
-                    }, true);
+                    _configInfo = new Lazy<RobScorchConfigInfo>(() => _controller.Safety.GetSafetyConfigurationInfo(), true);
                 }
                 catch (Exception ex)
                 {
@@ -757,8 +748,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
 
         internal string GetValidationDateString()
         {
-            DateTime validationDate = ConfigInfo.ValidationInfo.validationDate;
-            return validationDate.ToString("yyyy-MM-dd HH:mm:sszzz");
+            return ConfigInfo.ValidationInfo.validationDate.ToString("yyyy-MM-dd HH:mm:sszzz");
         }
 
         internal bool IsValidated()
@@ -964,9 +954,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             // The resource name is formed from this type's namespace, the subfolder and the file
             // name, e.g. "<namespace>.Resources.BulletGreen16.gif". A missing resource gives a
             // null stream, and the Bitmap constructor then throws.
-            Stream manifestResourceStream = assembly.GetManifestResourceStream(string.Format("{0}.{1}.{2}", this.GetType().Namespace, subfolder, filename));
-            Bitmap bitmap = new Bitmap(manifestResourceStream);
-            return bitmap;
+            return new Bitmap(assembly.GetManifestResourceStream(string.Format("{0}.{1}.{2}", this.GetType().Namespace, subfolder, filename)));
         }
 
         /// <summary>
@@ -1075,8 +1063,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
 
                 if (task == null)
                 {
-                    // The enum value is cast to uint to match the method's return type.
-                    return (uint)ResultCode.NullReference;
+                    return ResultCode.NullReference;
                 }
 
                 // Check if the main module exist on the tasks path
@@ -1274,7 +1261,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
         /// <returns>Return a string</returns>
         internal string GettestIntervalText()
         {
-            return Convert.Convert.ToString((double)this.SelectedDriveModule.CyclicBrakeCheck.TestInterval);
+            return Convert.Convert.ToString(this.SelectedDriveModule.CyclicBrakeCheck.TestInterval);
         }
 
         /// <summary>
@@ -1523,7 +1510,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
         {
             // The format gets the current mode name first and the target mode name second. An
             // unknown current mode shows as an empty string.
-            return string.Format(GetString("ChangeModeQuestion"), RobScorchSafetyModeToString(GetSafetyMode()), RobScorchSafetyModeToString((RobScorchSafetyMode)RobScorchSafetyMode.Activemode));
+            return string.Format(GetString("ChangeModeQuestion"), RobScorchSafetyModeToString(GetSafetyMode()), RobScorchSafetyModeToString(RobScorchSafetyMode.Activemode));
         }
 
         /// <summary>
@@ -1532,7 +1519,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
         /// <returns></returns>
         internal string GetChangeToCommissioningModeText()
         {
-            return string.Format(GetString("ChangeModeQuestion"), RobScorchSafetyModeToString(GetSafetyMode()), RobScorchSafetyModeToString((RobScorchSafetyMode)RobScorchSafetyMode.CommissioningMode));
+            return string.Format(GetString("ChangeModeQuestion"), RobScorchSafetyModeToString(GetSafetyMode()), RobScorchSafetyModeToString(RobScorchSafetyMode.CommissioningMode));
         }
 
         /// <summary>
@@ -1541,7 +1528,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
         /// <returns></returns>
         internal string GetChangeToServiceModeText()
         {
-            return string.Format(GetString("ChangeModeQuestion"), RobScorchSafetyModeToString(GetSafetyMode()), RobScorchSafetyModeToString((RobScorchSafetyMode)RobScorchSafetyMode.ServiceMode));
+            return string.Format(GetString("ChangeModeQuestion"), RobScorchSafetyModeToString(GetSafetyMode()), RobScorchSafetyModeToString(RobScorchSafetyMode.ServiceMode));
         }
 
         /// <summary>
@@ -1599,7 +1586,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             {
                 if (_controller == null)
                 {
-                    return (uint)ResultCode.NullReference;
+                    return ResultCode.NullReference;
                 }
 
                 // The configuration and RAPID masters are needed only outside the Initialized
@@ -1617,7 +1604,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                         this.ReleaseMasterIfGranted(ownCfgMaster, ownRapidMaster);
                         // Every failure path releases any master it got and reports NullReference,
                         // whatever the real cause was.
-                        return (uint)ResultCode.NullReference;
+                        return ResultCode.NullReference;
                     }
                 }
 
@@ -1629,7 +1616,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                         (!ownCfgMaster || !ownRapidMaster))
                     {
                         this.ReleaseMasterIfGranted(ownCfgMaster, ownRapidMaster);
-                        return (uint)ResultCode.NullReference;
+                        return ResultCode.NullReference;
                     }
 
                     uint result = _controller.ResetController(RestartMode.ResetSystemParam);
@@ -1642,21 +1629,21 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                     }
                     Log.Msg(Log.Severity.WarnUser, this.GetType().ToString() + "::ResetController::Controller.ResetController :  failed");
                     this.ReleaseMasterIfGranted(ownCfgMaster, ownRapidMaster);
-                    return (uint)ResultCode.NullReference;
+                    return ResultCode.NullReference;
 
                 }
                 catch (Exception ex)
                 {
                     Log.Exception(ex);
                     this.ReleaseMasterIfGranted(ownCfgMaster, ownRapidMaster);
-                    return (uint)ResultCode.NullReference;
+                    return ResultCode.NullReference;
                 }
             }
             catch (Exception ex)
             {
                 Log.Exception(ex);
                 this.ReleaseMasterIfGranted(ownCfgMaster, ownRapidMaster);
-                return (uint)ResultCode.NullReference;
+                return ResultCode.NullReference;
             }
         }
 
@@ -1845,7 +1832,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             }
         }
 
-        void MotorLampSignal_ValueChanged(global::DRAVEVIO.Robotics.Paint.Controller.IRC5.IOSystem.IOSignal sender, double value)
+        void MotorLampSignal_ValueChanged(IOSystem.IOSignal sender, double value)
         {
             // The signal's current Value is forwarded rather than the value argument.
             if (_motorLampValueChanged != null) _motorLampValueChanged(sender.Value);
@@ -1853,23 +1840,23 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
 
         internal bool SetOPMode(string controllerMode)
         {
-            return (_controller.Safety.SetOPMode(controllerMode)) == ResultCode.Ok ? true : false;
+            return (_controller.Safety.SetOPMode(controllerMode)) == ResultCode.Ok;
         }
 
         internal bool SetMotorsOnStateUsingKeyLess()
         {
-            return _controller.Safety.SetMotorsOnStateUsingKeyLess() == ResultCode.Ok ? true : false;
+            return _controller.Safety.SetMotorsOnStateUsingKeyLess() == ResultCode.Ok;
         }
 
         internal bool SetUnlockOPModePinCode(uint pin)
         {
-            return _controller.Safety.SetUnlockOPModePinCode(pin) == ResultCode.Ok ? true : false;
+            return _controller.Safety.SetUnlockOPModePinCode(pin) == ResultCode.Ok;
 
         }
 
         internal bool SetLockOPModePinCode(uint pin)
         {
-            return (_controller.Safety.SetLockOPModePinCode(pin)) == ResultCode.Ok ? true : false;
+            return (_controller.Safety.SetLockOPModePinCode(pin)) == ResultCode.Ok;
         }
 
         public delegate void GuiDelegate();

@@ -225,10 +225,10 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety {
                 // Toggles the lock with PIN 0; any other lock state does nothing.
                 switch (this.Controller.Safety.GetOPModePinCodeLockState()) {
                   case RobOPModeLockState.OPMODE_CODE_LOCKED:
-                    this.Controller.Safety.SetUnlockOPModePinCode((uint)0);
+                    this.Controller.Safety.SetUnlockOPModePinCode(0);
                     break;
                   case RobOPModeLockState.OPMODE_CODE_UNLOCKED:
-                    this.Controller.Safety.SetLockOPModePinCode((uint)0);
+                    this.Controller.Safety.SetLockOPModePinCode(0);
                     break;
                 }
               } catch (Exception e) {

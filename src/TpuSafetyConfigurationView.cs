@@ -196,8 +196,8 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety {
         // Only items with a string Tag open a text popup; here that is the checksum item.
         if (!string.IsNullOrEmpty(value.Tag as string)) {
         this.BeginInvoke(new GuiDelegate(delegate {
-          TpuPopupText TpuPopupText = new TpuPopupText(value.Tag as string);
-          this.TpuShowPopup(TpuPopupText);
+          TpuPopupText popupText = new TpuPopupText(value.Tag as string);
+          this.TpuShowPopup(popupText);
         }));
         }
       } catch (Exception e) {
@@ -265,9 +265,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety {
     /// <param name="value"></param>
     /// <returns></returns>
     private TpuPropertyItem CreateNewPropertyItem(string name, object value) {
-      TpuPropertyItem item = null;
-
-      item = new TpuPropertyItem(name, value, String.Empty);
+      TpuPropertyItem item = new TpuPropertyItem(name, value, String.Empty);
       // Items start expanded so children show without user action.
       item.Expanded = true;
       return item;
@@ -364,7 +362,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety {
               ShowRestartDialogue();
             } else if (msg.Tag as string == "RESTART_CONTROLLER") {
               // Shown only for the RESTART_CONTROLLER tag set by ShowRestartDialogue.
-              HResult = this.VM.RestartController((Hardware.Hardware)(this.m_iTpuApplication.Hardware));
+              HResult = this.VM.RestartController(this.m_iTpuApplication.Hardware);
             }
             //this will show a info box (or std HResult dialogue) but only if the command failed
             this.BeginInvoke(new GuiDelegate(delegate {

@@ -81,11 +81,10 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             // without blocking the sender.
             if (InvokeRequired)
             {
-                GuiDelegate method = delegate
+                BeginInvoke(new GuiDelegate(delegate
                 {
                     UpdateCBCStates();
-                };
-                BeginInvoke(method);
+                }));
             }
             else
             {
@@ -99,12 +98,11 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             // touched.
             if (InvokeRequired)
             {
-                GuiDelegate method = delegate
+                BeginInvoke(new GuiDelegate(delegate
                 {
                     lblDriveIdText.Text = VM.GetDriveIdText();
                     Invalidate();
-                };
-                BeginInvoke(method);
+                }));
             }
             else
             {
@@ -174,16 +172,15 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                 uint hr = 0u;
                 if (tpuPopupMessage != null)
                 {
-                    Buttons result = tpuPopupMessage.Result;
                     // The controller routine runs only when the popup was confirmed and was opened
                     // by the Execute shortcut; the Tag carries the shortcut ID set in
                     // OnTpuCommand.
-                    if (result == Buttons.OK && tpuPopupMessage.Tag as string == "Execute")
+                    if (tpuPopupMessage.Result == Buttons.OK && tpuPopupMessage.Tag as string == "Execute")
                     {
                         // The routine is called on the thread that finished the popup, and its
                         // return code is shown afterwards through BeginInvoke.
                         hr = VM.CallCyclicBrakeCheckServiceRoutine();
-                        GuiDelegate method = delegate
+                        BeginInvoke(new GuiDelegate(delegate
                         {
                             try
                             {
@@ -194,8 +191,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                             catch
                             {
                             }
-                        };
-                        BeginInvoke(method);
+                        }));
                     }
                 }
             }

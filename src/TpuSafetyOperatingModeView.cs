@@ -52,7 +52,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                 Logging.Log.Exception(ex);
             }
 
-            Logging.Log.Msg(Logging.Log.Severity.CRITICAL, string.Format("CyclicBrakeCheck not configured."));
+            Logging.Log.Msg(Logging.Log.Severity.CRITICAL, "CyclicBrakeCheck not configured.");
             return false;
         }
 
@@ -277,7 +277,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
 
                     // Only BtnIndx2 triggers an action; any other result leaves hr at 0 and
                     // nothing is sent or reported.
-                    if (tpuMessage.Result == DRAVEVIO.Robotics.Paint.TPU.ViewModelBase.Buttons.BtnIndx2)
+                    if (tpuMessage.Result == Buttons.BtnIndx2)
                     {
                         if ((string)tpuMessage.Tag == "Active")
                         {

@@ -285,7 +285,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                 if (null != tpuMessage)
                 {
                     // Only BtnIndx2 starts the software sync; other answers do nothing.
-                    if (tpuMessage.Result == DRAVEVIO.Robotics.Paint.TPU.ViewModelBase.Buttons.BtnIndx2)
+                    if (tpuMessage.Result == Buttons.BtnIndx2)
                     {
                         //Yes- clicked
                         uint hr = VM.SyncSoftware();

@@ -218,22 +218,12 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
         /// </summary>
         private void modelUpdated(object sender, EventArgs e)
         {
-            Handler dh = null;
-
             Log.Msg(Log.Severity.Verbose, "ModelUpdated");
 
             if (InvokeRequired)
             {
-                if (dh == null)
-                {
-                    dh = delegate
-                    {
-                        Invalidate();
-                    };
-                }
-
                 // BeginInvoke does not block the model's thread while the repaint is queued.
-                BeginInvoke(dh);
+                BeginInvoke(new Handler(Invalidate));
             }
             else
             {
@@ -315,27 +305,25 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
 
             for (int i = 0; i < count; i++)
             {
-                Rectangle rcAutomatic = new Rectangle(rcClient.X, rcClient.Y, subWidth * (i + 1), rcClient.Height - 1);
-
                 // Centres the image in its column: in column 1 with subWidth 100, a 64-pixel
                 // image and rcClient.X 10, x = 10 + 100 + 18 = 128.
                 x = rcClient.X + subWidth * i + ((subWidth - this._imgModes[i].Width) / 2);
                 // y centres the image in rcClient's height, below its top edge.
                 y = rcClient.Y + (rcClient.Height / 2) - (this._imgModes[i].Height / 2);
-                rcAutomatic = new Rectangle(x, y, this._imgModes[i].Width, this._imgModes[i].Height);
+                Rectangle rcImage = new Rectangle(x, y, this._imgModes[i].Width, this._imgModes[i].Height);
 
                 int margin = 5;
                 Size szText = DRAVEVIO.Robotics.Paint.Drawing.Drawing.MeasureStringEx(g, this._txtModes[i], Font);
                 x = rcClient.X + (subWidth * i) + ((subWidth - szText.Width) / 2) - margin;
                 // The text frame sits directly under the image, padded by the margin on every
                 // side.
-                Rectangle rcTextframe = new Rectangle(x, rcAutomatic.Bottom, margin + szText.Width + margin, margin + szText.Height + margin);
+                Rectangle rcTextframe = new Rectangle(x, rcImage.Bottom, margin + szText.Width + margin, margin + szText.Height + margin);
                 Rectangle rcOuter = Rectangle.Empty;
 
                 // If selected - highlight
                 if (_controllerModes[i].Equals(currentControllerMode, StringComparison.CurrentCultureIgnoreCase))
                 {
-                    rcOuter = Rectangle.Union(rcAutomatic, rcTextframe);
+                    rcOuter = Rectangle.Union(rcImage, rcTextframe);
                     // The highlight extends 15 pixels beyond the image and text; the second, inner
                     // rectangle gives a shadow line.
                     rcOuter.Inflate(15, 15);
@@ -345,7 +333,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                     g.DrawRectangle(this._blueShadowPen, rcOuter);
                 }
 
-                g.DrawImage(this._imgModes[i], rcAutomatic, 0, 0, this._imgModes[i].Width, this._imgModes[i].Height, GraphicsUnit.Pixel, m_ImageAttributes);
+                g.DrawImage(this._imgModes[i], rcImage, 0, 0, this._imgModes[i].Width, this._imgModes[i].Height, GraphicsUnit.Pixel, m_ImageAttributes);
                 DRAVEVIO.Robotics.Paint.Drawing.Drawing.DrawText(g, this._txtModes[i], Font, GdiProxy.BlackBrush, rcTextframe, this._stringFormatCenterCenter);
 
                 if (_controllerModes[i].Equals(currentControllerMode, StringComparison.CurrentCultureIgnoreCase))

@@ -446,7 +446,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             }
         }
 
-        void _controller_ModeChanged(Controller.IRC5.Controller sender, ControllerMode controllerMode, AutoConditionRequest[] value2)
+        void _controller_ModeChanged(Controller.IRC5.Controller sender, ControllerMode controllerMode, AutoConditionRequest[] autoConditionRequests)
         {
             try
             {
@@ -1241,7 +1241,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
         /// A method to get the min expected control error text
         /// </summary>
         /// <returns>Return a string</returns>
-        internal string GetminExpectedControlErrorText()
+        internal string GetMinExpectedControlErrorText()
         {
             return Convert.Convert.ToString(this.SelectedDriveModule.CyclicBrakeCheck.MinExpectedControlError);
         }
@@ -1250,7 +1250,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
         /// A method to standstilltolerance of the cyclic brake check
         /// </summary>
         /// <returns>Return a string</returns>
-        internal string GetstandstillToleranceCBCText()
+        internal string GetStandstillToleranceCBCText()
         {
             return Convert.Convert.ToString(this.SelectedDriveModule.CyclicBrakeCheck.StandstillTolerance);
         }
@@ -1259,7 +1259,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
         /// A method to get testinterval text
         /// </summary>
         /// <returns>Return a string</returns>
-        internal string GettestIntervalText()
+        internal string GetTestIntervalText()
         {
             return Convert.Convert.ToString(this.SelectedDriveModule.CyclicBrakeCheck.TestInterval);
         }
@@ -1362,9 +1362,9 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
         /// <summary>
         /// Get image based on CBCStatus enum value
         /// </summary>
-        /// <param name="cBCStatus">CBCStatus enum value</param>
+        /// <param name="cbcStatus">CBCStatus enum value</param>
         /// <returns>Image</returns>
-        internal Image GetStatusImage(CBCStatus cBCStatus)
+        internal Image GetStatusImage(CBCStatus cbcStatus)
         {
             try
             {
@@ -1381,7 +1381,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                     _imageRed = CreateBitmapFromManifestResourceStream("Resources", "BulletRed16.gif");
                 }
 
-                switch (cBCStatus)
+                switch (cbcStatus)
                 {
                     case CBCStatus.Ok: return _imageGreen;
                     case CBCStatus.Warning: return _imageYellow;
@@ -1405,21 +1405,21 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
         /// <summary>
         /// Get cbc test result string based on CBCTestResult enum value
         /// </summary>
-        /// <param name="cBCTestResult">CBCTestResult enum value</param>
+        /// <param name="cbcTestResult">CBCTestResult enum value</param>
         /// <returns>A string</returns>
-        internal string GetTestResultText(CBCTestResult cBCTestResult)
+        internal string GetTestResultText(CBCTestResult cbcTestResult)
         {
-            return cBCTestResult.ToString();
+            return cbcTestResult.ToString();
         }
 
         /// <summary>
         /// Get cbc status string based on CBCStatus enum value
         /// </summary>
-        /// <param name="cBCStatus">CBCStatus enum value</param>
+        /// <param name="cbcStatus">CBCStatus enum value</param>
         /// <returns>A string</returns>
-        internal string GetStatusText(CBCStatus cBCStatus)
+        internal string GetStatusText(CBCStatus cbcStatus)
         {
-            return cBCStatus.ToString();
+            return cbcStatus.ToString();
         }
 
         /// <summary>
@@ -1787,7 +1787,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             return _controller.Safety.GetOPModePinCodeLockState() == RobOPModeLockState.PinSet;
         }
 
-        internal bool SetManualFullSpeedShortcutVisible()
+        internal bool GetManualFullSpeedShortcutVisible()
         {
             return GetModeSwitchCount() == 3;
         }

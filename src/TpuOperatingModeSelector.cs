@@ -28,7 +28,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety {
 
     #region Private fields
     /// <summary>
-    /// The current safety controller VirtualMachine manager
+    /// The current safety controller view model
     /// </summary>
     private SafetyControllerVM VM { get { return SafetyControllerVM.GetSafetyControllerVM(this.Controller, Resources); } }
     #endregion Private
@@ -121,17 +121,17 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety {
                 TpuPopupMessage msg = new TpuPopupMessage(this.GetString("EnterUnlockOverride"), (Buttons.OK | Buttons.No), Buttons.No);
                 base.TpuShowPopup(msg);
               } else {
-                TpuPopupNumPad val = TpuPopupNumPad.Instance.Set(0, this.GetString("EnterUnlockPIN"));
-                val.Min = 0;
+                TpuPopupNumPad numPad = TpuPopupNumPad.Instance.Set(0, this.GetString("EnterUnlockPIN"));
+                numPad.Min = 0;
                 // Range 0 to 9999 lets the later cast to uint never see a negative value.
-                val.Max = 9999;
-                base.TpuShowPopup(val);
+                numPad.Max = 9999;
+                base.TpuShowPopup(numPad);
               }
             } else {
-              TpuPopupNumPad val = TpuPopupNumPad.Instance.Set(0, this.GetString("EnterLockPIN"));
-              val.Min = 0;
-              val.Max = 9999;
-              base.TpuShowPopup(val);
+              TpuPopupNumPad numPad = TpuPopupNumPad.Instance.Set(0, this.GetString("EnterLockPIN"));
+              numPad.Min = 0;
+              numPad.Max = 9999;
+              base.TpuShowPopup(numPad);
             }
             break;
           }
@@ -184,7 +184,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety {
           // and skips the rest, caught below.
           pin_shortcut.Text = this.VM.GetPINShortcutText();
           pin_shortcut.Invalidate();
-          manfs_shortcut.Visible = this.VM.SetManualFullSpeedShortcutVisible();
+          manfs_shortcut.Visible = this.VM.GetManualFullSpeedShortcutVisible();
         } catch (Exception e) {
           Log.Exception(e);
         }

@@ -217,16 +217,16 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                         continue;
                     }
                     lblIntervalValue.Text = VM.GetCBCHoursText(driveModule.CyclicBrakeCheck.TestInterval);
-                    CBCState cBCState = VM.GetCBCState(i);
-                    if (cBCState != null)
+                    CBCState cbcState = VM.GetCBCState(i);
+                    if (cbcState != null)
                     {
                         // A NextCBC of zero or below means the test is due, so the "now" text
                         // replaces an hour count.
-                        lblNextBrakeCheckValue.Text = ((cBCState.NextCBC <= 0) ? VM.GetCbcNowText() : VM.GetCBCHoursText(cBCState.NextCBC));
-                        pbLastBrakeCheck.Image = VM.GetTestResultImage(cBCState.TestResult);
-                        lblLastBrakeCheckState.Text = VM.GetTestResultText(cBCState.TestResult);
-                        pbStatus.Image = VM.GetStatusImage(cBCState.Status);
-                        lblStatusState.Text = VM.GetStatusText(cBCState.Status);
+                        lblNextBrakeCheckValue.Text = ((cbcState.NextCBC <= 0) ? VM.GetCbcNowText() : VM.GetCBCHoursText(cbcState.NextCBC));
+                        pbLastBrakeCheck.Image = VM.GetTestResultImage(cbcState.TestResult);
+                        lblLastBrakeCheckState.Text = VM.GetTestResultText(cbcState.TestResult);
+                        pbStatus.Image = VM.GetStatusImage(cbcState.Status);
+                        lblStatusState.Text = VM.GetStatusText(cbcState.Status);
                     }
                 }
             }

@@ -32,7 +32,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
             }            
         }
 
-        #region TpuWindowBaseRpw virtual method
+        #region TpuWindowBaseRobot virtual method
 
         /// <summary>
         /// TpuActivate method

@@ -1,6 +1,3 @@
-// XmlAttributeReader.cs
-
-
 namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
 {
     using System;

@@ -7,7 +7,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety.Tests
     using DRAVEVIO.Robotics.Paint.TPU.Controls;
     using Xunit;
 
-    /// <summary>J2 to J5: the safety configuration view.</summary>
+    /// <summary>The safety configuration view.</summary>
     public class ConfigurationViewTests
     {
         [Fact]

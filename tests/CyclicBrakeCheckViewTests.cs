@@ -8,7 +8,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety.Tests
     using DRAVEVIO.Robotics.Paint.TPU.Controls;
     using Xunit;
 
-    /// <summary>J8: watching and running the cyclic brake check.</summary>
+    /// <summary>Watching and running the cyclic brake check.</summary>
     public class CyclicBrakeCheckViewTests
     {
         [Theory]

@@ -9,7 +9,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety.Tests
     using DRAVEVIO.Robotics.Paint.TPU.Controls;
     using Xunit;
 
-    /// <summary>J9 to J11: the keyless operating mode selector.</summary>
+    /// <summary>The keyless operating mode selector.</summary>
     public class OperatingModeSelectorTests
     {
         [Fact]

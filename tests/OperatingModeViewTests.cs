@@ -6,7 +6,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety.Tests
     using DRAVEVIO.Robotics.Paint.TPU.Controls;
     using Xunit;
 
-    /// <summary>J6: changing the safety controller's mode.</summary>
+    /// <summary>Changing the safety controller's mode.</summary>
     public class OperatingModeViewTests
     {
         [Fact]

@@ -7,7 +7,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety.Tests
     using DRAVEVIO.Robotics.Paint.Controller.IRC5;
     using Xunit;
 
-    /// <summary>J1: reading the controller's safety configuration file.</summary>
+    /// <summary>Reading the controller's safety configuration file.</summary>
     public class SafetyConfigurationTests
     {
         private const string TwoModules = @"<?xml version='1.0'?>

@@ -6,7 +6,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety.Tests
 
     using Xunit;
 
-    /// <summary>J12: the pendant offers only the screens that apply, with their restrictions.</summary>
+    /// <summary>The pendant offers only the screens that apply, with their restrictions.</summary>
     public class ScreenOfferTests
     {
         [Fact]

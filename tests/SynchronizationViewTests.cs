@@ -6,7 +6,7 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety.Tests
     using DRAVEVIO.Robotics.Paint.TPU.Controls;
     using Xunit;
 
-    /// <summary>J7: watching and synchronising the axes.</summary>
+    /// <summary>Watching and synchronising the axes.</summary>
     public class SynchronizationViewTests
     {
         [Fact]

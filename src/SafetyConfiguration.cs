@@ -94,15 +94,13 @@ namespace DRAVEVIO.Robotics.Paint.TPU.Screens.Safety
                                     {
                                         case "DriveModuleConfiguration":
                                             {
-                                                DriveModule dm = new DriveModule(subtree);
-                                                DriveModules.Add(dm);
+                                                DriveModules.Add(new DriveModule(subtree));
                                                 break;
                                             }
 
                                         case "StopFunction":
                                             {
-                                                StopFunction sf = new StopFunction(subtree);
-                                                StopFunctions.Add(sf);
+                                                StopFunctions.Add(new StopFunction(subtree));
                                                 break;
                                             }
                                     }
